@@ -20,10 +20,13 @@
 #define STANDARD_FLAGS 11
 #define CUSTOM_FLAGS 20
 #define MAX_FLAG_NAME 1024
-#define CATEGORY_ERROR 0
-#define CATEGORY_WARNING 1
-#define CATEGORY_TRACE 3
-#define CATEGORY_THREAD_START_STOP 6
+
+/* The standard categories, in LogFlagCategory order. */
+enum category
+{
+    CATEGORY_ERROR, CATEGORY_WARNING, CATEGORY_INFO, CATEGORY_TRACE, CATEGORY_START_STOP, CATEGORY_ENTRY_EXIT,
+    CATEGORY_THREAD_START_STOP, CATEGORY_SQL, CATEGORY_CONNECTION, CATEGORY_CTOR_DTOR, CATEGORY_REF_COUNT
+};
 
 /* Tags of the standard categories, in LogFlagCategory order. */
 static const char *const Tags[STANDARD_FLAGS] =
@@ -110,7 +113,7 @@ static void write_line(const struct client *client, const char *tag, int withThr
 }
 
 /* Writes message under a standard category while the client's flag for it is on. */
-static void log_standard(int id, int category, const uint16_t *message)
+static void log_standard(int id, enum category category, const uint16_t *message)
 {
     pthread_mutex_lock(&Lock);
     struct client *client = find_client(id);
@@ -260,14 +263,14 @@ int GETLOGGERSTATS(const uint16_t *hostName, int *errorCount, int64_t *ftLastErr
     return 1;
 }
 
-void LOGERROR(int hIdentity, const uint16_t *message) { log_standard(hIdentity, 0, message); }
-void LOGWARNING(int hIdentity, const uint16_t *message) { log_standard(hIdentity, 1, message); }
-void LOGINFO(int hIdentity, const uint16_t *message) { log_standard(hIdentity, 2, message); }
-void LOGTRACE(int hIdentity, const uint16_t *message) { log_standard(hIdentity, 3, message); }
-void LOGSTARTSTOP(int hIdentity, const uint16_t *message) { log_standard(hIdentity, 4, message); }
-void LOGENTRYEXIT(int hIdentity, const uint16_t *message) { log_standard(hIdentity, 5, message); }
-void LOGTHREADSTARTSTOP(int hIdentity, const uint16_t *message) { log_standard(hIdentity, 6, message); }
-void LOGSQL(int hIdentity, const uint16_t *message) { log_standard(hIdentity, 7, message); }
-void LOGCONNECTION(int hIdentity, const uint16_t *message) { log_standard(hIdentity, 8, message); }
-void LOGCTORDTOR(int hIdentity, const uint16_t *message) { log_standard(hIdentity, 9, message); }
-void LOGREFCOUNT(int hIdentity, const uint16_t *message) { log_standard(hIdentity, 10, message); }
+void LOGERROR(int hIdentity, const uint16_t *message) { log_standard(hIdentity, CATEGORY_ERROR, message); }
+void LOGWARNING(int hIdentity, const uint16_t *message) { log_standard(hIdentity, CATEGORY_WARNING, message); }
+void LOGINFO(int hIdentity, const uint16_t *message) { log_standard(hIdentity, CATEGORY_INFO, message); }
+void LOGTRACE(int hIdentity, const uint16_t *message) { log_standard(hIdentity, CATEGORY_TRACE, message); }
+void LOGSTARTSTOP(int hIdentity, const uint16_t *message) { log_standard(hIdentity, CATEGORY_START_STOP, message); }
+void LOGENTRYEXIT(int hIdentity, const uint16_t *message) { log_standard(hIdentity, CATEGORY_ENTRY_EXIT, message); }
+void LOGTHREADSTARTSTOP(int hIdentity, const uint16_t *message) { log_standard(hIdentity, CATEGORY_THREAD_START_STOP, message); }
+void LOGSQL(int hIdentity, const uint16_t *message) { log_standard(hIdentity, CATEGORY_SQL, message); }
+void LOGCONNECTION(int hIdentity, const uint16_t *message) { log_standard(hIdentity, CATEGORY_CONNECTION, message); }
+void LOGCTORDTOR(int hIdentity, const uint16_t *message) { log_standard(hIdentity, CATEGORY_CTOR_DTOR, message); }
+void LOGREFCOUNT(int hIdentity, const uint16_t *message) { log_standard(hIdentity, CATEGORY_REF_COUNT, message); }
