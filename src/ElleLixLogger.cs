@@ -652,20 +652,24 @@ namespace Hosting.Logger
             new RegistryPermission(RegistryPermissionAccess.Read, @"HKEY_LOCAL_MACHINE\Software\ElleLix\Framework\Logger").Assert();
             try
             {
-                RegistryKey hKey = Registry.LocalMachine.OpenSubKey(@"Software\ElleLix\Framework\Logger", false);
-                if (hKey != null)
+                // The key is disposed when this block ends, so no registry handle outlives this
+                // method, whether the load succeeds, fails or is retried on the next logger.
+                using (RegistryKey hKey = Registry.LocalMachine.OpenSubKey(@"Software\ElleLix\Framework\Logger", false))
                 {
-                    // A missing InstallPath value yields the empty default, which the next check
-                    // turns into "not loaded" rather than combining an empty directory with the
-                    // DLL name.
-                    string strLoggerDLLPath = Convert.ToString(hKey.GetValue("InstallPath", string.Empty), CultureInfo.InvariantCulture);
-                    if (!string.IsNullOrEmpty(strLoggerDLLPath))
+                    if (hKey != null)
                     {
-                        // LoadLibraryW is called with the full install path so that the later
-                        // DllImport calls on LoggerDLL.dll bind to this already loaded module
-                        // instead of searching the default DLL paths; if it fails, no native
-                        // logger entry point is called by Initialize.
-                        loggerDLL = NativeMethods.LoadLibraryW(Path.Combine(strLoggerDLLPath, "LoggerDll.dll"));
+                        // A missing InstallPath value yields the empty default, which the next check
+                        // turns into "not loaded" rather than combining an empty directory with the
+                        // DLL name.
+                        string strLoggerDLLPath = Convert.ToString(hKey.GetValue("InstallPath", string.Empty), CultureInfo.InvariantCulture);
+                        if (!string.IsNullOrEmpty(strLoggerDLLPath))
+                        {
+                            // LoadLibraryW is called with the full install path so that the later
+                            // DllImport calls on LoggerDLL.dll bind to this already loaded module
+                            // instead of searching the default DLL paths; if it fails, no native
+                            // logger entry point is called by Initialize.
+                            loggerDLL = NativeMethods.LoadLibraryW(Path.Combine(strLoggerDLLPath, "LoggerDll.dll"));
+                        }
                     }
                 }
             }
