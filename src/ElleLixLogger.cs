@@ -379,7 +379,7 @@ namespace Hosting.Logger
             // String.Format runs only when arguments are present, so a message with no arguments
             // may contain literal braces; once arguments are given, a malformed format string
             // throws FormatException before anything is logged.
-            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, (object[])args);
+            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, args);
             NativeMethods.InternalLogError(this.identity, message);
         }
 
@@ -401,7 +401,7 @@ namespace Hosting.Logger
 
             // Same rule as Error: with no arguments the format text is logged verbatim, and with
             // arguments it is formatted with the current culture.
-            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, (object[])args);
+            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, args);
             NativeMethods.InternalLogInfo(this.identity, message);
         }
 
@@ -516,7 +516,7 @@ namespace Hosting.Logger
 
             // Formatting happens before the native call, so a FormatException here means nothing
             // reaches the log.
-            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, (object[])args);
+            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, args);
             NativeMethods.InternalLogSQL(this.identity, message);
         }
 
@@ -556,7 +556,7 @@ namespace Hosting.Logger
 
             // Same rule as the other formatted writers: with no arguments the format text is
             // logged verbatim.
-            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, (object[])args);
+            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, args);
             NativeMethods.InternalLogStartStop(this.identity, message);
         }
 
@@ -580,7 +580,7 @@ namespace Hosting.Logger
 
             // Same formatting rule as the other writers; the thread id is added on the native
             // side, not here.
-            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, (object[])args);
+            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, args);
             NativeMethods.InternalLogThreadStartStop(this.identity, message);
         }
 
@@ -603,7 +603,7 @@ namespace Hosting.Logger
 
             // Same formatting rule as the other writers; the thread id is added on the native
             // side, not here.
-            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, (object[])args);
+            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, args);
             NativeMethods.InternalLogTrace(this.identity, message);
         }
 
@@ -625,7 +625,7 @@ namespace Hosting.Logger
 
             // Same formatting rule as the other writers; a null format with no arguments reaches
             // the native call as null.
-            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, (object[])args);
+            string message = (args == null) || (args.Length == 0) ? format : string.Format(CultureInfo.CurrentCulture, format, args);
             NativeMethods.InternalLogWarning(this.identity, message);
         }
 
