@@ -683,9 +683,8 @@ namespace Hosting.Logger
             // IsLoaded is set only from the LoadLibraryW result, so a missing registry key, an
             // empty InstallPath or a failed load all leave it false and the next logger
             // construction retries the registry lookup and load.
-            bool loaded = loggerDLL != IntPtr.Zero;
-            IsLoaded = loaded;
-            return loaded;
+            IsLoaded = loggerDLL != IntPtr.Zero;
+            return IsLoaded;
         }
 
         /// <summary>
