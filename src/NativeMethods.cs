@@ -243,12 +243,12 @@ namespace Hosting.Logger
         /// Test a log flag to see if it is checked.
         /// </summary>
         /// <param name="hIdentity">Logger output id</param>
-        /// <param name="clogflag">The previously retrieved device flag</param>
+        /// <param name="logFlag">The previously retrieved device flag</param>
         /// <param name="nFlag">Optional log flag value must have bits set here to test true, zero ignored (no change in behavior).</param>
         /// <returns>True if the flag is checked, false on error or if the flag is unchecked</returns>
         [return: MarshalAs(UnmanagedType.I1)]
         [DllImport(LoggerLibrary, EntryPoint = "LOGFLAGLOG", CharSet = CharSet.Unicode, ExactSpelling = true)]
-        internal static extern bool LogFlagLog(int hIdentity, IntPtr clogflag, int nFlag);
+        internal static extern bool LogFlagLog(int hIdentity, IntPtr logFlag, int nFlag);
 
         /// <summary>
         /// Register with the logger server and start logging, irrespective of whether already registered or not.

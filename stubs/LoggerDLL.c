@@ -189,11 +189,11 @@ void *GETLOGFLAG(int hIdentity, int nFlag)
     return handle;
 }
 
-unsigned char LOGFLAGLOG(int hIdentity, void *clogflag, int nFlag)
+unsigned char LOGFLAGLOG(int hIdentity, void *logFlag, int nFlag)
 {
     pthread_mutex_lock(&Lock);
     struct client *client = find_client(hIdentity);
-    struct flag *flag = clogflag;
+    struct flag *flag = logFlag;
     int checked = client != NULL && owns_flag(client, flag) && flag->value != 0
         && (flag->value & nFlag) == nFlag;
     pthread_mutex_unlock(&Lock);
